@@ -1,0 +1,7 @@
+public class AdsManager : Singleton<AdsManager>
+{
+    public void IntersitialShow()
+    {
+        AdsService.ShowInterstitial();
+    }
+}
