@@ -89,7 +89,6 @@ namespace UnityEngine
     public class Component : Object
     {
         public GameObject gameObject { get; internal set; }
-        public Transform transform => gameObject.transform;
     }
 
     public class Transform : Component
@@ -135,8 +134,6 @@ namespace UnityEngine
             var routine = (IEnumerator)method.Invoke(this, BindingFlags.DoNotWrapExceptions, null, null, null);
             return Start(new Coroutine { methodName = methodName, routine = routine });
         }
-
-        public Coroutine StartCoroutine(IEnumerator routine) => Start(new Coroutine { routine = routine });
 
         public void StopCoroutine(string methodName) => coroutines.RemoveAll(c => c.methodName == methodName);
         public void StopAllCoroutines() => coroutines.Clear();

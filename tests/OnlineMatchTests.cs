@@ -61,14 +61,15 @@ public class OnlineMatchTests : SceneTest
     [Fact]
     public void TimeOverCompletesTheMatch()
     {
-        Run("NewGameButton ShowSettingsMultiplayer", "MultiplayerController NewMatch", "PauseView Continue", "wait 30");
-        string gameOver = Run("wait 2.5");
-        Assert.Contains("TimeOver: \"Player ran out of time!\"", gameOver);
+        PlayFirstTurn();
+        Run("as Opponent", "NewGameButton ShowSettingsMultiplayer", "MultiplayerController OpenMatch 1", "PauseView Continue", "wait 30");
+        Assert.Contains("TimeOver: \"Opponent ran out of time!\"", Run("wait 2.5"));
         Assert.Equal(UM_TBM_MatchStatus.COMPLETED, UM_GameServices.Matches[0].Status);
         Assert.Equal(new[] { "daily_game_count", "multiplayer_game_over" }, AnalyticsService.Events);
 
-        Assert.Contains("1. Player (JOINED), Opponent (JOINED): COMPLETED", Run("NewGameButton RestartGame"));
-        Assert.Contains("TimeOver: \"Player ran out of time!\"", Run("MultiplayerController OpenMatch 1"));
+        Game.Build();
+        Assert.Contains("1. Player (JOINED), Opponent (JOINED): COMPLETED", Run("as Player", "NewGameButton ShowSettingsMultiplayer"));
+        Assert.Contains("TimeOver: \"Opponent ran out of time!\"", Run("MultiplayerController OpenMatch 1"));
     }
 
     [Fact]
