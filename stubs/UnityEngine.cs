@@ -122,17 +122,16 @@ namespace UnityEngine
         internal bool started;
         private readonly List<Coroutine> coroutines = new List<Coroutine>();
 
-        internal void Send(string message)
+        /// <summary>Calls this behaviour's method of that name with no parameters, any visibility, if it has one.</summary>
+        internal object Send(string methodName)
         {
-            GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes)
+            return GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes)
                 ?.Invoke(this, BindingFlags.DoNotWrapExceptions, null, null, null);
         }
 
         public Coroutine StartCoroutine(string methodName)
         {
-            var method = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            var routine = (IEnumerator)method.Invoke(this, BindingFlags.DoNotWrapExceptions, null, null, null);
-            return Start(new Coroutine { methodName = methodName, routine = routine });
+            return Start(new Coroutine { methodName = methodName, routine = (IEnumerator)Send(methodName) });
         }
 
         public void StopCoroutine(string methodName) => coroutines.RemoveAll(c => c.methodName == methodName);

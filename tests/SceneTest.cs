@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -65,10 +66,16 @@ public abstract class SceneTest : IDisposable
         Run("NewGameButton ShowSettings", "SettingsView SetPlayersNumber " + opponents, "NewGameButton StartNewGame");
     }
 
-    /// <summary>An unused dictionary word that begins with the last letter.</summary>
+    /// <summary>The unused dictionary words that begin with the last letter.</summary>
+    private static IEnumerable<string> Unused()
+    {
+        char letter = LastLetter;
+        return Dictionary.Where(w => w[0] == letter && !GameManager.Instance.GetUsedWordList().Contains(w));
+    }
+
     protected static string Word(Func<string, bool> wanted = null)
     {
-        return Dictionary.First(w => w[0] == LastLetter && !GameManager.Instance.GetUsedWordList().Contains(w) && (wanted ?? (_ => true))(w));
+        return Unused().First(wanted ?? (_ => true));
     }
 
     protected static string Play(string word)
@@ -90,8 +97,7 @@ public abstract class SceneTest : IDisposable
         string word;
         do
         {
-            word = Dictionary.Any(w => w[0] == LastLetter && wanted(w) && !GameManager.Instance.GetUsedWordList().Contains(w))
-                ? Word(wanted) : Word(w => Dictionary.Any(next => next[0] == w[^1] && wanted(next)));
+            word = Unused().FirstOrDefault(wanted) ?? Word(w => Dictionary.Any(next => next[0] == w[^1] && wanted(next)));
             Play(word);
             Run("wait 2", "PauseView Continue");
         } while (!wanted(word));
