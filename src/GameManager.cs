@@ -179,8 +179,7 @@ public class GameManager : MonoBehaviour
     {
         if (countdownActive)
         {
-            Player currentPlayer = players[currentPlayerIndex];
-            UpdateProgressBar(currentPlayer.TimeLeft -= Time.deltaTime);
+            UpdateProgressBar(players[currentPlayerIndex].TimeLeft -= Time.deltaTime);
 
             if (players[currentPlayerIndex].TimeLeft <= 0)
             {
@@ -534,7 +533,7 @@ public class GameManager : MonoBehaviour
                 AudioManager.Instance.PlayOnce(AudioManager.Instance.UI_Error);
                 ApplicationEvents.OnShowErrorMessage(WORD_DONT_EXIST_TITLE, string.Format(WORD_DONT_EXIST, newWord.ToUpper()), ViewList.ViewType.GameView);
             }
-            else if (wordUsed == true)
+            else if (wordUsed)
             {
                 AudioManager.Instance.PlayOnce(AudioManager.Instance.UI_Error);
                 ApplicationEvents.OnShowErrorMessage(WORD_DONT_EXIST_TITLE, string.Format(WORD_ALREADY_USED, newWord.ToUpper()), ViewList.ViewType.GameView);
@@ -587,7 +586,7 @@ public class GameManager : MonoBehaviour
         countdownActive = enabled;
         Debug.Log("countdown active " + countdownActive);
 
-        if (enabled == true)
+        if (enabled)
         {
            progressBar.SetInitValue(GetPercentOfTimeLeft(players[currentPlayerIndex].TimeLeft));
         }           
@@ -774,7 +773,7 @@ public class GameManager : MonoBehaviour
 
         CalculatePoints(newWord);
         EnableCountdown(false);
-        yield return new WaitForSeconds(2f);
+        yield return new WaitForSeconds(loadingTime);
         NextPlayer();
         ApplicationEvents.OnLoadingEnd();
         PauseView.messegeText = PAUSE_YOUR_TURN;
@@ -795,8 +794,7 @@ public class GameManager : MonoBehaviour
     /// </summary>
     private float GetPercentOfTimeLeft(float timeLeft)
     {
-        float item = Mathf.Clamp(100 * timeLeft / GameSettings.PlayerBaseTime, 0, 100);
-        return item;
+        return Mathf.Clamp(100 * timeLeft / GameSettings.PlayerBaseTime, 0, 100);
     }
 
     /// <summary>
@@ -810,14 +808,12 @@ public class GameManager : MonoBehaviour
 
     private void SubstractPoints(int pointsToRemove, int playerID)
     {
-        int actual = players[playerID].Points;
-        players[playerID].Points = actual - pointsToRemove;
+        players[playerID].Points -= pointsToRemove;
     }
 
     private void SubstractTime(float timeToRemove, int playerID)
     {
-        float actual = players[playerID].TimeLeft;
-        players[playerID].TimeLeft = actual - timeToRemove;
+        players[playerID].TimeLeft -= timeToRemove;
     }
  
     /// <summary>
@@ -828,25 +824,23 @@ public class GameManager : MonoBehaviour
     /// </summary>
     private void CalculatePoints(string newWord)
     {
-        int actual = players[currentPlayerIndex].Points;
         int newPoints = newWord.Length;
 
         if (ContainsLetter(newWord, bonusLetterPoints))
         {
             Debug.Log("bonus points");
-            newPoints += (GameSettings.BonusPoints * ContainsLetterCount(newWord, bonusLetterPoints));
+            newPoints += GameSettings.BonusPoints * ContainsLetterCount(newWord, bonusLetterPoints);
         }
 
-        players[currentPlayerIndex].Points = actual + newPoints;
+        players[currentPlayerIndex].Points += newPoints;
 
         float newTime = 0f;
 
         if (ContainsLetter(newWord, bonusLetterTime))
         {
             Debug.Log("bonus time");
-            float actualTime = players[currentPlayerIndex].TimeLeft;
             newTime = GameSettings.BonusTime * ContainsLetterCount(newWord, bonusLetterTime);
-            players[currentPlayerIndex].TimeLeft = actualTime + newTime;
+            players[currentPlayerIndex].TimeLeft += newTime;
         }
 
         turnHistory.Add(new Turn(newPoints, newTime, currentTurn));
@@ -875,11 +869,11 @@ public class GameManager : MonoBehaviour
     /// </summary>
     private void SetBonusLetters()
     {
-        this.tempLettersList.Clear();
+        tempLettersList.Clear();
         tempLettersList = new List<char>(lettersList);
         tempLettersList.Remove(lastLetter);
 
-        bonusLetterPoints = this.GetRandomLetter();
+        bonusLetterPoints = GetRandomLetter();
         bonusLetterTime = GetRandomLetter();
 
         bonusLetterPointsText.text = bonusLetterPoints.ToString();
@@ -963,7 +957,7 @@ public class GameManager : MonoBehaviour
 
     private void LoadBonusLetterList()
     {
-        this.lettersList.AddRange("qwertyuiopasdfghjklzxcvbnm");
+        lettersList.AddRange("qwertyuiopasdfghjklzxcvbnm");
     }
 
     private void LoadWordsArray()
@@ -979,7 +973,7 @@ public class GameManager : MonoBehaviour
         // Splits on the newline character and trims each entry, which also removes any carriage
         // return left by Windows line endings. An empty trailing line stays in the array as an
         // empty string.
-        wordsArray = wordsFile.text.Split("\n"[0]);
+        wordsArray = wordsFile.text.Split('\n');
 
         for (int i = 0; i < wordsArray.Length; i++)
         {
@@ -997,7 +991,6 @@ public class GameManager : MonoBehaviour
     /// </summary>
     private string GetWordlOnLetter(char letter)
     {
-        var wordIndex = 0;
         string randomWord;
 
         int firstIndex = GetFirstIndexOfLetter(letter);
@@ -1018,8 +1011,7 @@ public class GameManager : MonoBehaviour
         // this loop never ends.
         do
         {
-            wordIndex = UnityEngine.Random.Range(firstIndex, lastIndex);
-            randomWord = wordsArray[wordIndex];
+            randomWord = wordsArray[Random.Range(firstIndex, lastIndex)];
         } while (randomWord.Length > 8);
 
             return randomWord;
@@ -1074,7 +1066,7 @@ public class GameManager : MonoBehaviour
         //filter word too long
         do
         {
-            randomWord = wordsArray[UnityEngine.Random.Range(0, wordsArray.Length)];
+            randomWord = wordsArray[Random.Range(0, wordsArray.Length)];
         } while (randomWord.Length > 4);
 
         return randomWord.Trim();
@@ -1167,13 +1159,11 @@ public class GameManager : MonoBehaviour
     /// </summary>
     private bool ContainsLetter(string word, char letter)
     {
-        string lowerWordy = word.ToLower(); 
-        return lowerWordy.Contains(letter);
+        return word.ToLower().Contains(letter);
     }
 
     private int ContainsLetterCount(string word, char letter)
     {
-        var count = word.Count(x => x == letter);
-        return count;
+        return word.Count(x => x == letter);
     }
 }
