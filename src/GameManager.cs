@@ -222,7 +222,7 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Starts a turn for the current player. SetLastLetterText must run before SetLastWordText and
+    /// Starts a turn for the current player. SetLastLetter must run before SetLastWordText and
     /// SetBonusLetters, because both read lastLetter. The skip button is hidden first and then
     /// re-enabled after a delay.
     /// </summary>
@@ -234,7 +234,7 @@ public class GameManager : MonoBehaviour
         SetPlayerTitle();
         SetPlayerAvatar();
         SetOpponentsData();
-        SetLastLetterText();
+        SetLastLetter();
         SetLastWordText();
         SetBonusLetters();
         EnableCountdown(true);
@@ -432,7 +432,7 @@ public class GameManager : MonoBehaviour
         var tryCount = 0;
         do
         {
-            randomWord = GetWordlOnLetter(lastLetter);
+            randomWord = GetWordOnLetter(lastLetter);
             tryCount++;
             if (tryCount > 10)
             {
@@ -755,7 +755,7 @@ public class GameManager : MonoBehaviour
         var tryCount = 0;
         do
         {
-            newWord = GetWordlOnLetter(lastLetter);
+            newWord = GetWordOnLetter(lastLetter);
             tryCount++;
             if(tryCount > 10)
             {
@@ -908,23 +908,22 @@ public class GameManager : MonoBehaviour
     /// </summary>
     private void SetOpponentsData()
     {
-        int i;
-        for (i = 0; i < opponentAvatar.Length; i++)
+        for (int i = 0; i < opponentAvatar.Length; i++)
         {
             opponentAvatar[i].sprite = transparency;
         }
-        for(int h = 0; h<opponentPoints.Length; h++)
+        for(int i = 0; i<opponentPoints.Length; i++)
         {
-            opponentPoints[h].text = string.Empty;
+            opponentPoints[i].text = string.Empty;
         }
 
         List<Player> opponentsList = new List<Player>();
 
-        for(int e = 0; e<players.Length; e++)
+        for(int i = 0; i<players.Length; i++)
         {
-            if(e != currentPlayerIndex)
+            if(i != currentPlayerIndex)
             {
-                opponentsList.Add(players[e]);
+                opponentsList.Add(players[i]);
             }
         }
 
@@ -944,11 +943,11 @@ public class GameManager : MonoBehaviour
     /// </summary>
     private void SetLastWordText()
     {
-        string partLastWorld = lastWord.Remove(lastWord.Length - 1);
-        lastWordText.text = string.Format(LAST_WORD, partLastWorld, lastLetter); 
+        string partLastWord = lastWord.Remove(lastWord.Length - 1);
+        lastWordText.text = string.Format(LAST_WORD, partLastWord, lastLetter); 
     }
 
-    private void SetLastLetterText()
+    private void SetLastLetter()
     {
         Debug.Log("last word " + lastWord);
         lastLetter = lastWord[lastWord.Length - 1];
@@ -989,7 +988,7 @@ public class GameManager : MonoBehaviour
     /// between the first and last match, so a word with a different first letter inside that range
     /// could be returned.
     /// </summary>
-    private string GetWordlOnLetter(char letter)
+    private string GetWordOnLetter(char letter)
     {
         string randomWord;
 
@@ -1037,12 +1036,12 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Scans back from the end only as far as firtsIndex. When firtsIndex is -1 it walks the whole
+    /// Scans back from the end only as far as firstIndex. When firstIndex is -1 it walks the whole
     /// array, but the caller then discards the result.
     /// </summary>
-    private int GetLastIndexOfLetter(char letter, int firtsIndex)
+    private int GetLastIndexOfLetter(char letter, int firstIndex)
     {
-        for (int i = wordsArray.Length - 1; i >= firtsIndex; i--)
+        for (int i = wordsArray.Length - 1; i >= firstIndex; i--)
         {
             if (wordsArray[i][0] == letter)
             {
@@ -1057,7 +1056,7 @@ public class GameManager : MonoBehaviour
 
     /// <summary>
     /// Picks the opening word for a match, limited to 4 characters or fewer. As with
-    /// GetWordlOnLetter, a list with no such word would loop forever.
+    /// GetWordOnLetter, a list with no such word would loop forever.
     /// </summary>
     private string GetRandomWord()
     {
