@@ -106,16 +106,14 @@ public class NewGameButton : MonoBehaviour
     {
         AudioManager.Instance.PlayClick();
         GameAnalytics.Instance.ReportMoreAps();
-        string androidURL = "https://play.google.com/store/apps/developer?id=Example+Studio";
-        Application.OpenURL(androidURL);
+        Application.OpenURL("https://play.google.com/store/apps/developer?id=Example+Studio");
     }
 
     public void OpenFacebook()
     {
         AudioManager.Instance.PlayClick();
         GameAnalytics.Instance.ReportFacebook();
-        string url = "https://www.facebook.com/ExampleStudio/";
-        Application.OpenURL(url);
+        Application.OpenURL("https://www.facebook.com/ExampleStudio/");
     }
 
     public void OpenStarsShopView()
